@@ -53,6 +53,7 @@ namespace SmartDeviceProject1
         bool contuie = false;
         int Counter = 5;
         double avg =0;
+        double total = 0;
         int s2 = 0;
         int x2 = 0;
         public Form1()
@@ -461,6 +462,10 @@ namespace SmartDeviceProject1
                     break;
                 
             }
+            // Under Mono, DoEvents above takes the quit message that Exit posts, and the form it
+            // was posted to is gone, so the program is ended here once Exit has closed the form.
+            if (this.IsDisposed)
+                Environment.Exit(0);
         }
         /// <summary>
         /// Invoke runs RunSound on the thread that owns the form, which the label and panel updates
@@ -747,11 +752,10 @@ namespace SmartDeviceProject1
                 h++;
             }
             _time = "Elapsed Time: " + h.ToString() + "h " + m.ToString() + "m " + s.ToString() + "s";
-            // Adds the latest displayed reading to avg and divides by the total tick count, then
-            // rounds to 3 significant digits.
-            avg += vlaue2;
-            avg/=s2;
-            avg = SetSigFigs(avg,3);
+            // Adds the latest displayed reading to the total; avg is the total over the tick
+            // count, the mean of the readings at the ticks so far, to 3 significant digits.
+            total += vlaue2;
+            avg = SetSigFigs(total / s2, 3);
             lbl_avag.Text = "Avarage: " + avg.ToString();
             lblTime.Text = _time;
         }
@@ -782,6 +786,7 @@ namespace SmartDeviceProject1
              menuItem5.Enabled = true;
              mainMenu1.MenuItems[0].Enabled = true;
              timer2.Enabled = true;
+            f.Start2();
             RunSound();
                      
         }
@@ -875,6 +880,10 @@ namespace SmartDeviceProject1
 
         private void linkLabel1_Click_1(object sender, EventArgs e)
         {
+            // Mono on Unix can't shell-open a URL, so it is handed to xdg-open there.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                System.Diagnostics.Process.Start("xdg-open", "http://vendor.example/");
+            else
               System.Diagnostics.Process.Start("http://vendor.example/", null);
         }
 
