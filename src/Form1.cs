@@ -288,11 +288,13 @@ namespace SmartDeviceProject1
         /// Rounds d to the given number of significant digits by scaling it into [0.1, 1),
         /// rounding, and scaling back. For example, d = 123.456 with 3 digits gives scale 1000,
         /// 0.123456 rounds to 0.123, and the result is 123. For d = 0, Log10 is negative infinity
-        /// and the result is NaN, which RunSound replaces with 0.
+        /// and the scale would be 0, so 0 is returned as it is.
         /// </summary>
         public static double SetSigFigs(double d, int digits)
         {
             // The negative branch takes the log of -d because Log10 of a negative number is NaN.
+            if (d == 0)
+                return 0;
             double scale = d >= 0
             ? Math.Pow(10, Math.Floor(Math.Log10(d)) + 1)
             : Math.Pow(10, Math.Floor(Math.Log10(-d)) + 1);
@@ -441,7 +443,8 @@ namespace SmartDeviceProject1
                 // reached.
                 Application.DoEvents();
                 x = (float)SetSigFigs(TooLoud.TestProc(),3);
-                // Negative or NaN readings, such as SetSigFigs on 0, are shown as 0.
+                // Negative or NaN readings, such as SetSigFigs on the -Infinity dB of silence, are
+                // shown as 0.
                 if (x < 0 || float.IsNaN(x))
                 {
                     x = 0;

@@ -121,7 +121,7 @@ namespace SmartDeviceProject1.Tests
         }
 
         [Fact]
-        public void ElapsedTimeCarriesSecondsAndMinutes()
+        public void SilentTicksCarrySecondsAndMinutesAndAverageZero()
         {
             using (Form1 form = new Form1())
             {
@@ -129,6 +129,7 @@ namespace SmartDeviceProject1.Tests
                 for (int i = 0; i < 3661; i++)
                     tick.Invoke(form, new object[] { null, EventArgs.Empty });
                 Assert.Equal("Elapsed Time: 1h 1m 1s", Get<Label>(form, "lblTime").Text);
+                Assert.Equal("Avarage: 0", Get<Label>(form, "lbl_avag").Text);
             }
         }
 
@@ -138,7 +139,7 @@ namespace SmartDeviceProject1.Tests
             Assert.Equal(123, Form1.SetSigFigs(123.456, 3), 9);
             Assert.Equal(0.0457, Form1.SetSigFigs(0.045678, 3), 9);
             Assert.Equal(-123, Form1.SetSigFigs(-123.456, 3), 9);
-            Assert.True(double.IsNaN(Form1.SetSigFigs(0, 3)));
+            Assert.Equal(0, Form1.SetSigFigs(0, 3));
         }
 
         [Fact]
