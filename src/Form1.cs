@@ -519,7 +519,7 @@ namespace SmartDeviceProject1
                 // 128, half a ramp.
                 while (value3 < vlaue2 * 256 / 20)
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value3 += x;
                     h++;
                 }
@@ -530,7 +530,7 @@ namespace SmartDeviceProject1
                 value3 = 0;
                 while (value3 < 256)
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value3 += x;
                     h++;
                 }
@@ -540,7 +540,7 @@ namespace SmartDeviceProject1
                 // stops when blue reaches 120. The same pattern is used for the later bands.
                 while (value4 > Math.Abs(12 * (vlaue2 - 20) + 15 - 255))
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value4 -= x;
                     h++;
                 }
@@ -551,7 +551,7 @@ namespace SmartDeviceProject1
                 value3 = 0;
                 while (value3 < 256)
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value3 += x;
                     h++;
                 }
@@ -559,7 +559,7 @@ namespace SmartDeviceProject1
                 value4 = 255;
                 while (value4 > 0)
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value4 -= x;
                     h++;
                 }
@@ -568,7 +568,7 @@ namespace SmartDeviceProject1
                 // Red rises to 12 * (level - 40) + 16. For example, 50 dB stops at red 136.
                 while (value2 < 12 * (vlaue2 - 40) + 16)
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value2 += x;
                     h++;
                 }
@@ -579,7 +579,7 @@ namespace SmartDeviceProject1
                 value3 = 0;
                 while (value3 < 256)
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value3 += x;
                     h++;
                 }
@@ -587,7 +587,7 @@ namespace SmartDeviceProject1
                 value4 = 255;
                 while (value4 > 0)
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value4 -= x;
                     h++;
                 }
@@ -595,7 +595,7 @@ namespace SmartDeviceProject1
                 value2 = 0;
                 while (value2 < 256)
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value2 += x;
                     h++;
                 }
@@ -604,7 +604,7 @@ namespace SmartDeviceProject1
                 value3 = 255;
                 while (value3 > Math.Abs(12 * (vlaue2 - 60) + 15 - 255))
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value3 -= x;
                     h++;
                 }
@@ -615,7 +615,7 @@ namespace SmartDeviceProject1
                 value3 = 0;
                 while (value3 < 256)
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value3 += x;
                     h++;
                 }
@@ -623,7 +623,7 @@ namespace SmartDeviceProject1
                 value4 = 255;
                 while (value4 > 0)
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value4 -= x;
                     h++;
                 }
@@ -631,7 +631,7 @@ namespace SmartDeviceProject1
                 value2 = 0;
                 while (value2 < 256)
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value2 += x;
                     h++;
                 }
@@ -640,7 +640,7 @@ namespace SmartDeviceProject1
                 value3 = 255;
                 while (value3 > 0)
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value3 -= x;
                     h++;
                 }
@@ -648,23 +648,26 @@ namespace SmartDeviceProject1
                 value2 = 255;
                 while (value2 > Math.Abs(12 * (vlaue2 - 80) + 15 - 255))
                 {
-                    e.Graphics.DrawLine(new Pen(Color.FromArgb(value2, value3, value4), 1), h, 0, h, this.Height);
+                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value2 -= x;
                     h++;
                 }
             }
             // Grid cells are width2 wide, which is panel1.Width / 20, 11 pixels at the designer
             // width. 22 cells are drawn so the grid reaches past the right edge.
+            using (Pen grid = new Pen(Color.DarkGray))
             for (int i = 0; i < 22; i++)
-                e.Graphics.DrawRectangle(new Pen(Color.DarkGray), i * width2, 0, width2, panel1.Height-1);
+                e.Graphics.DrawRectangle(grid, i * width2, 0, width2, panel1.Height-1);
         }
 
         private void panel2_Paint_1(object sender, PaintEventArgs e)
         {
             // Scale labels 10 to 80, spaced width2 * 2.7 apart, which is 29.7 pixels at the
             // designer width.
+            using (Font font = new Font(FontFamily.GenericSansSerif, 8, FontStyle.Bold))
+            using (SolidBrush brush = new SolidBrush(Color.LightGray))
             for(int i=1;i<9;i++)
-            e.Graphics.DrawString((i*10).ToString(), new Font(FontFamily.GenericSansSerif, 8, FontStyle.Bold),new SolidBrush(Color.LightGray), (i-1) * width2 * 2.7f,0);
+            e.Graphics.DrawString((i*10).ToString(), font, brush, (i-1) * width2 * 2.7f,0);
         }
 
         private void pictureBox1_Paint_2(object sender, PaintEventArgs e)
