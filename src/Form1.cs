@@ -35,7 +35,7 @@ namespace SmartDeviceProject1
         private Button button1;
         private Label lbl_avag;
         private Label label3;
-        private TooLoud.WaveFile f;
+        private TooLoud.WaveFile waveFile;
         private Pen p = new Pen(Color.Gray,.1F);
         private MenuItem menuItem8;
         private LinkLabel linkLabel1;
@@ -46,22 +46,22 @@ namespace SmartDeviceProject1
         private int s = 0;
         private int h = 0;
         string _time = string.Empty;
-        private float vlaue2 = 0;
-        private float x = 0;
-        int width2 = 0;
+        private float level = 0;
+        private float reading = 0;
+        int cellWidth = 0;
         public SoundMesurinDelegate sounddelegate;
         bool contuie = false;
         int Counter = 5;
         double avg =0;
         double total = 0;
-        int s2 = 0;
+        int ticks = 0;
         int x2 = 0;
         public Form1()
 		{
-            f = new TooLoud.WaveFile();
+            waveFile = new TooLoud.WaveFile();
 			this.InitializeComponent();
-            // width2 sets the grid cell width of panel1 and the label spacing of panel2.
-            width2 = panel1.Width / 20;
+            // cellWidth sets the grid cell width of panel1 and the label spacing of panel2.
+            cellWidth = panel1.Width / 20;
             // The rectangle starts at x = -1 so its left border falls outside the control. Its
             // width is a fourteenth of the form width.
             rct = new Rectangle(-1, 0, this.Width / 14, 20);
@@ -442,21 +442,21 @@ namespace SmartDeviceProject1
                 // while this loop holds the UI thread. Without it the Stop item could never be
                 // reached.
                 Application.DoEvents();
-                x = (float)SetSigFigs(TooLoud.TestProc(),3);
+                reading = (float)SetSigFigs(TooLoud.TestProc(),3);
                 // Negative or NaN readings, such as SetSigFigs on the -Infinity dB of silence, are
                 // shown as 0.
-                if (x < 0 || float.IsNaN(x))
+                if (reading < 0 || float.IsNaN(reading))
                 {
-                    x = 0;
+                    reading = 0;
                 }
-                label3.Text = x.ToString();
-                // vlaue2 is the value panel1_Paint_1 and timer2_Tick read, so it must be set
+                label3.Text = reading.ToString();
+                // level is the value panel1_Paint_1 and timer2_Tick read, so it must be set
                 // before panel1 is invalidated.
-                vlaue2 = x;
+                level = reading;
                 panel1.Invalidate();
-                if (maxSound < vlaue2)
+                if (maxSound < level)
                 {
-                    maxSound = vlaue2;
+                    maxSound = level;
                 }
                 lblMax.Text = "Max: " + Convert.ToString( (float)SetSigFigs(maxSound,3));
                 // The flag is checked only after a full pass, so one more reading is taken and
@@ -511,20 +511,20 @@ namespace SmartDeviceProject1
             // loops never end.
             int x = 255 / (panel1.Width / 5),h = 0;
             value4 = 255;
-            if (vlaue2 > 0 && vlaue2 <= 20)
+            if (level > 0 && level <= 20)
             {
                 value2 = 0;
                 value3 = 0;
                 // In the first band green grows with the level. For example, 10 dB stops at green
                 // 128, half a ramp.
-                while (value3 < vlaue2 * 256 / 20)
+                while (value3 < level * 256 / 20)
                 {
                     using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value3 += x;
                     h++;
                 }
             }
-            if (vlaue2 > 20 && vlaue2 <= 40)
+            if (level > 20 && level <= 40)
             {
                 value2 = 0;
                 value3 = 0;
@@ -538,14 +538,14 @@ namespace SmartDeviceProject1
                 value4 = 255;
                 // The last ramp of a band ends at |12 * (level - 20) - 240|. For example, 30 dB
                 // stops when blue reaches 120. The same pattern is used for the later bands.
-                while (value4 > Math.Abs(12 * (vlaue2 - 20) + 15 - 255))
+                while (value4 > Math.Abs(12 * (level - 20) + 15 - 255))
                 {
                     using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value4 -= x;
                     h++;
                 }
             }
-            if (vlaue2 > 40 && vlaue2 <= 60)
+            if (level > 40 && level <= 60)
             {
                 value2 = 0;
                 value3 = 0;
@@ -566,14 +566,14 @@ namespace SmartDeviceProject1
                 value4 = 0;
                 value2 = 0;
                 // Red rises to 12 * (level - 40) + 16. For example, 50 dB stops at red 136.
-                while (value2 < 12 * (vlaue2 - 40) + 16)
+                while (value2 < 12 * (level - 40) + 16)
                 {
                     using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value2 += x;
                     h++;
                 }
             }
-            if (vlaue2 > 60 && vlaue2 <= 80)
+            if (level > 60 && level <= 80)
             {
                 value2 = 0;
                 value3 = 0;
@@ -602,14 +602,14 @@ namespace SmartDeviceProject1
                 value2 = 255;
                 value4 = 0;
                 value3 = 255;
-                while (value3 > Math.Abs(12 * (vlaue2 - 60) + 15 - 255))
+                while (value3 > Math.Abs(12 * (level - 60) + 15 - 255))
                 {
                     using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value3 -= x;
                     h++;
                 }
             }
-            if (vlaue2 > 80 && vlaue2 <= 100)
+            if (level > 80 && level <= 100)
             {
                 value2 = 0;
                 value3 = 0;
@@ -646,28 +646,28 @@ namespace SmartDeviceProject1
                 }
                 value3 = 0;
                 value2 = 255;
-                while (value2 > Math.Abs(12 * (vlaue2 - 80) + 15 - 255))
+                while (value2 > Math.Abs(12 * (level - 80) + 15 - 255))
                 {
                     using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
                     value2 -= x;
                     h++;
                 }
             }
-            // Grid cells are width2 wide, which is panel1.Width / 20, 11 pixels at the designer
+            // Grid cells are cellWidth wide, which is panel1.Width / 20, 11 pixels at the designer
             // width. 22 cells are drawn so the grid reaches past the right edge.
             using (Pen grid = new Pen(Color.DarkGray))
             for (int i = 0; i < 22; i++)
-                e.Graphics.DrawRectangle(grid, i * width2, 0, width2, panel1.Height-1);
+                e.Graphics.DrawRectangle(grid, i * cellWidth, 0, cellWidth, panel1.Height-1);
         }
 
         private void panel2_Paint_1(object sender, PaintEventArgs e)
         {
-            // Scale labels 10 to 80, spaced width2 * 2.7 apart, which is 29.7 pixels at the
+            // Scale labels 10 to 80, spaced cellWidth * 2.7 apart, which is 29.7 pixels at the
             // designer width.
             using (Font font = new Font(FontFamily.GenericSansSerif, 8, FontStyle.Bold))
             using (SolidBrush brush = new SolidBrush(Color.LightGray))
             for(int i=1;i<9;i++)
-            e.Graphics.DrawString((i*10).ToString(), font, brush, (i-1) * width2 * 2.7f,0);
+            e.Graphics.DrawString((i*10).ToString(), font, brush, (i-1) * cellWidth * 2.7f,0);
         }
 
         private void pictureBox1_Paint_2(object sender, PaintEventArgs e)
@@ -687,8 +687,8 @@ namespace SmartDeviceProject1
         private void menuItem3_Click(object sender, EventArgs e)
         {
             m_closeRequested = true;
-            f.Stop();
-            f.Save("RecordedFile.wav");
+            waveFile.Stop();
+            waveFile.Save("RecordedFile.wav");
             Application.Exit();
         }
 
@@ -738,12 +738,12 @@ namespace SmartDeviceProject1
         }
 
         /// <summary>
-        /// Runs once per second while measuring. s2 counts all ticks and is never reset, so it
+        /// Runs once per second while measuring. ticks counts them all and is never reset, so it
         /// keeps counting across Start and Stop.
         /// </summary>
         private void timer2_Tick(object sender, EventArgs e)
         {
-            s2++;
+            ticks++;
             s++;
             // s is set to 0 when it reaches 60, and the minute is carried.
             if (s % 60 == 0)
@@ -760,8 +760,8 @@ namespace SmartDeviceProject1
             _time = "Elapsed Time: " + h.ToString() + "h " + m.ToString() + "m " + s.ToString() + "s";
             // Adds the latest displayed reading to the total; avg is the total over the tick
             // count, the mean of the readings at the ticks so far, to 3 significant digits.
-            total += vlaue2;
-            avg = SetSigFigs(total / s2, 3);
+            total += level;
+            avg = SetSigFigs(total / ticks, 3);
             lbl_avag.Text = "Avarage: " + avg.ToString();
             lblTime.Text = _time;
         }
@@ -792,7 +792,7 @@ namespace SmartDeviceProject1
              menuItem5.Enabled = true;
              mainMenu1.MenuItems[0].Enabled = true;
              timer2.Enabled = true;
-            f.Start2();
+            waveFile.Start2();
             RunSound();
                      
         }
@@ -822,7 +822,7 @@ namespace SmartDeviceProject1
 
         private void menuItem5_Click_3(object sender, EventArgs e)
         {
-            f.Start2();
+            waveFile.Start2();
             
         }
 
