@@ -504,153 +504,153 @@ namespace SmartDeviceProject1
         /// </summary>
         private void panel1_Paint_1(object sender, PaintEventArgs e)
         {
-            int value2 = 255, value3 = 0, value4 = 0;
+            int red = 255, green = 0, blue = 0;
             // Colour step per pixel, in integer arithmetic. With the designer width of 221, 221 /
             // 5 = 44 and 255 / 44 = 5, so a full ramp is about 52 pixels wide. The width must be
             // at least 5 and at most 1279; otherwise the division fails or the step is 0 and the
             // loops never end.
-            int x = 255 / (panel1.Width / 5),h = 0;
-            value4 = 255;
+            int step = 255 / (panel1.Width / 5),column = 0;
+            blue = 255;
             if (level > 0 && level <= 20)
             {
-                value2 = 0;
-                value3 = 0;
+                red = 0;
+                green = 0;
                 // In the first band green grows with the level. For example, 10 dB stops at green
                 // 128, half a ramp.
-                while (value3 < level * 256 / 20)
+                while (green < level * 256 / 20)
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value3 += x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    green += step;
+                    column++;
                 }
             }
             if (level > 20 && level <= 40)
             {
-                value2 = 0;
-                value3 = 0;
-                while (value3 < 256)
+                red = 0;
+                green = 0;
+                while (green < 256)
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value3 += x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    green += step;
+                    column++;
                 }
-                value3 = 255;
-                value4 = 255;
+                green = 255;
+                blue = 255;
                 // The last ramp of a band ends at |12 * (level - 20) - 240|. For example, 30 dB
                 // stops when blue reaches 120. The same pattern is used for the later bands.
-                while (value4 > Math.Abs(12 * (level - 20) + 15 - 255))
+                while (blue > Math.Abs(12 * (level - 20) + 15 - 255))
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value4 -= x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    blue -= step;
+                    column++;
                 }
             }
             if (level > 40 && level <= 60)
             {
-                value2 = 0;
-                value3 = 0;
-                while (value3 < 256)
+                red = 0;
+                green = 0;
+                while (green < 256)
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value3 += x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    green += step;
+                    column++;
                 }
-                value3 = 255;
-                value4 = 255;
-                while (value4 > 0)
+                green = 255;
+                blue = 255;
+                while (blue > 0)
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value4 -= x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    blue -= step;
+                    column++;
                 }
-                value4 = 0;
-                value2 = 0;
+                blue = 0;
+                red = 0;
                 // Red rises to 12 * (level - 40) + 16. For example, 50 dB stops at red 136.
-                while (value2 < 12 * (level - 40) + 16)
+                while (red < 12 * (level - 40) + 16)
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value2 += x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    red += step;
+                    column++;
                 }
             }
             if (level > 60 && level <= 80)
             {
-                value2 = 0;
-                value3 = 0;
-                while (value3 < 256)
+                red = 0;
+                green = 0;
+                while (green < 256)
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value3 += x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    green += step;
+                    column++;
                 }
-                value3 = 255;
-                value4 = 255;
-                while (value4 > 0)
+                green = 255;
+                blue = 255;
+                while (blue > 0)
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value4 -= x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    blue -= step;
+                    column++;
                 }
-                value4 = 0;
-                value2 = 0;
-                while (value2 < 256)
+                blue = 0;
+                red = 0;
+                while (red < 256)
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value2 += x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    red += step;
+                    column++;
                 }
-                value2 = 255;
-                value4 = 0;
-                value3 = 255;
-                while (value3 > Math.Abs(12 * (level - 60) + 15 - 255))
+                red = 255;
+                blue = 0;
+                green = 255;
+                while (green > Math.Abs(12 * (level - 60) + 15 - 255))
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value3 -= x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    green -= step;
+                    column++;
                 }
             }
             if (level > 80 && level <= 100)
             {
-                value2 = 0;
-                value3 = 0;
-                while (value3 < 256)
+                red = 0;
+                green = 0;
+                while (green < 256)
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value3 += x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    green += step;
+                    column++;
                 }
-                value3 = 255;
-                value4 = 255;
-                while (value4 > 0)
+                green = 255;
+                blue = 255;
+                while (blue > 0)
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value4 -= x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    blue -= step;
+                    column++;
                 }
-                value4 = 0;
-                value2 = 0;
-                while (value2 < 256)
+                blue = 0;
+                red = 0;
+                while (red < 256)
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value2 += x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    red += step;
+                    column++;
                 }
-                value2 = 255;
-                value4 = 0;
-                value3 = 255;
-                while (value3 > 0)
+                red = 255;
+                blue = 0;
+                green = 255;
+                while (green > 0)
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value3 -= x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    green -= step;
+                    column++;
                 }
-                value3 = 0;
-                value2 = 255;
-                while (value2 > Math.Abs(12 * (level - 80) + 15 - 255))
+                green = 0;
+                red = 255;
+                while (red > Math.Abs(12 * (level - 80) + 15 - 255))
                 {
-                    using (Pen pen = new Pen(Color.FromArgb(value2, value3, value4), 1)) e.Graphics.DrawLine(pen, h, 0, h, this.Height);
-                    value2 -= x;
-                    h++;
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), 1)) e.Graphics.DrawLine(pen, column, 0, column, this.Height);
+                    red -= step;
+                    column++;
                 }
             }
             // Grid cells are cellWidth wide, which is panel1.Width / 20, 11 pixels at the designer
