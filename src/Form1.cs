@@ -709,8 +709,7 @@ namespace SmartDeviceProject1
         public void KillProcess()
         {
             ToolHelpApi.ProcEntry thisApp;
-            List<ToolHelpApi.ProcEntry> processes = null;
-            processes = new System.Collections.Generic.List<ToolHelpApi.ProcEntry>();
+            List<ToolHelpApi.ProcEntry> processes = new List<ToolHelpApi.ProcEntry>();
             ToolHelpApi.ProcessEnumerator.Enumerate(ref processes);
 
             for (int i = 0; i < processes.Count; i++)
@@ -728,7 +727,6 @@ namespace SmartDeviceProject1
         {
             KillProcess();
             Microsoft.WindowsMobile.PocketOutlook.SmsMessage SMS = new Microsoft.WindowsMobile.PocketOutlook.SmsMessage();
-            Microsoft.WindowsMobile.PocketOutlook.EmailMessage email = new Microsoft.WindowsMobile.PocketOutlook.EmailMessage();
             // This body uses the current reading and the device clock time, not the maximum.
             SMS.Body = "Sound Measuring"+"\r\nDecibel Value: " + label3.Text +"\r\n Time: "+DateTime.Now.ToLongTimeString();
             Microsoft.WindowsMobile.PocketOutlook.MessagingApplication.DisplayComposeForm(SMS);
